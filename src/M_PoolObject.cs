@@ -1,0 +1,79 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class Pool
+{
+    //Local Parameter
+    public string tag;
+    public GameObject prefab;
+    public int size;
+}
+
+public class M_PoolObject : MonoBehaviour
+{
+    //Parameter
+    public static M_PoolObject Instance;
+    public List<Pool> pools;
+    public Dictionary<string, Queue<GameObject>> poolDictionary;
+
+    //Awake Called..
+    private void Awake()
+    {
+        Instance = this;
+        poolDictionary = new Dictionary<string, Queue<GameObject>>();
+
+        // Each tag gets its own queue, and a repeated tag makes Dictionary.Add throw.
+        foreach (Pool pool in pools)
+        {
+            Queue<GameObject> objPool = new Queue<GameObject>();
+            for (int i = 0; i < pool.size; i++)
+            {
+                GameObject obj = Instantiate(pool.prefab, transform);
+                obj.SetActive(false);
+                objPool.Enqueue(obj);
+            }
+            poolDictionary.Add(pool.tag, objPool);
+        }
+    }
+
+    /// <summary>
+    /// The queue is cycled: the front object is taken and re-queued at the back. An unknown tag
+    /// throws.
+    /// </summary>
+    public GameObject SpawnFromPool(string tag, Vector3 pos, Quaternion rot)
+    {
+        GameObject OBoj = poolDictionary[tag].Dequeue();
+
+        if (!OBoj.activeInHierarchy)
+        {
+            OBoj.SetActive(true);
+            OBoj.transform.position = pos;
+            OBoj.transform.rotation = rot;
+            poolDictionary[tag].Enqueue(OBoj);
+        }
+        else
+        {
+            // If the front object is still active, the next one in line is forced active and
+            // reused. The value returned here is null.
+            poolDictionary[tag].Enqueue(OBoj);
+            OBoj = null;
+            reCall(tag, pos, rot);
+        }
+
+        return OBoj;
+    }
+
+    GameObject reCall(string tag, Vector3 pos, Quaternion rot)
+    {
+        GameObject OBoj = poolDictionary[tag].Dequeue();
+
+        OBoj.SetActive(true);
+        OBoj.transform.position = pos;
+        OBoj.transform.rotation = rot;
+        poolDictionary[tag].Enqueue(OBoj);
+
+        return OBoj;
+    }
+}
