@@ -53,8 +53,8 @@ public static class Assets
                 levelLength = 20 + 4 * i,
                 boss1Pos = 25,
                 boss2Pos = 75,
-                boss1Dur = 9,
-                boss2Dur = 9,
+                boss1Dur = 10,
+                boss2Dur = 10,
                 unlockedFoodIdx = i == 0 ? new[] { 2, 3, 4, 5 } : i == 1 ? new[] { 6, 7, 8 } : new[] { 9, 10, 11 },
                 unlockedDragonIdx = i + 1
             };
@@ -70,7 +70,7 @@ public static class Assets
         breath.AddEvent("Breath", 1.8f, "EndTrigger");
 
         monster.mo_Name = "Golem";
-        monster.mo_Health = 4;
+        monster.mo_Health = 6;
         monster.mo_SkillTag = "Rock_Shot";
         monster.mo_Controller = plain;
     }

@@ -222,7 +222,7 @@ public static class Scenes
         dragon_Player.spawnPoint = new Vector3(200, 0, 0);
         dragon_Player.increment = 1.5f;
         dragon_Player.speed = dragon_Player.accel = 5;
-        dragon_Player.breathDamage = 2;
+        dragon_Player.breathDamage = 3;
         Box(dragonObj, PlayerLayer, 1, 1);
         dragon_Player.breath = Breath("Breath", dragonObj.transform, 8, BreathLayer, false, 0);
         dragon_Player.breathAnim = dragon_Player.breath.GetComponent<Animator>();
@@ -314,7 +314,7 @@ public static class Scenes
         boss.dodgeDelay = 0.2f;
         boss.dodgeBackTime = 0.6f;
         boss.pattern = new bool[_isDragon ? 5 : 4];
-        boss.duration = _isDragon ? new[] { 2f, 2f, 2f, 2f, 2.5f } : new[] { 2f, 2f, 2f, 2f };
+        boss.duration = _isDragon ? new[] { 1.5f, 1.5f, 1.5f, 1.5f, 2.5f } : new[] { 1.5f, 1.5f, 1.5f, 1.5f };
         boss.s_middle = Make("Middle", bossObj.transform, -1, 0, false);
         boss.s_sides = new[] { Make("Side_Down", bossObj.transform, -1, -1.5f, false), Make("Side_Up", bossObj.transform, -1, 1.5f, false) };
         boss.s_food = new[] { Make("Food_Down", bossObj.transform, -1, -1.5f, false), Make("Food_Up", bossObj.transform, -1, 1.5f, false) };
