@@ -112,9 +112,9 @@ public class BackGround : MonoBehaviour
                     }
                 }
 
-                // The game ends when the end image has scrolled to local x 0 or less, and the
-                // coroutine is stopped so EndGame runs only once.
-                if (!isTriggered && loopersBG[lastIdx] != null)
+                // The game ends when the end image has scrolled to local x 0 or less; isStop and
+                // the stopped coroutine make EndGame run only once.
+                if (!isTriggered && !isStop && loopersBG[lastIdx] != null)
                 {
                     if (loopersBG[lastIdx].transform.localPosition.x <= 0)
                     {

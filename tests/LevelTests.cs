@@ -200,4 +200,24 @@ public class LevelTests : Game
         Run(0.5f);
         Assert.False(particle.activeSelf);
     }
+
+    [Fact]
+    public void LevelEndShowsTheEndImageSavesTheRewardsAndShowsTheEndScreen()
+    {
+        Load("Level_1");
+        UI_Gameplay ui = UI_Gameplay.Instance;
+        RunUntil(() => ui.End_UI.activeSelf, 70);
+        Run(1f);
+
+        Assert.Equal(0, Time.timeScale);
+        Assert.Contains(Enumerable.Range(0, 3), i => Active("Looper_" + i).GetComponent<SpriteRenderer>().sprite?.name == "Castle 1");
+        Assert.Equal("* new foods unlocked!", ui.EndReward.text);
+        Assert.True(Dragon.p_currentScore > 0);
+        Assert.Equal(Dragon.p_currentScore.ToString(), ui.EndHighScore.text);
+        Saves_Config_Player save = SaveFile;
+        Assert.Equal(Dragon.p_currentScore, save.p_Score[0]);
+        Assert.Equal(new[] { true, true, false }, save.p_Level);
+        Assert.Equal(Enumerable.Range(0, 12).Select(i => i < 6), save.p_Food);
+        Assert.Equal(new[] { true, false, false, false }, save.p_Dragon);
+    }
 }
