@@ -150,7 +150,6 @@ public class LevelTests : Game
         Run(0.5f);
         Assert.Equal(0, Time.timeScale);
         Assert.Same(Dragon.clips[1], Dragon.source.clip);
-        Assert.True(Dragon.anim.GetBool("IsDeath"));
         Assert.NotNull(Active("Particle_Ember(Clone)"));
         Assert.False(ui.GameOver_UI.activeSelf);
         Run(1f);

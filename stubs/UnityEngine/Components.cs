@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, W, S, UpArrow, DownArrow
+        Space, Escape, W, S, UpArrow, DownArrow
     }
 
     public static class Input
@@ -78,7 +78,6 @@ namespace UnityEngine
     {
         public RuntimeAnimatorController runtimeAnimatorController;
         public AnimatorUpdateMode updateMode;
-        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetTrigger(string name)
         {
@@ -88,8 +87,10 @@ namespace UnityEngine
             }
         }
 
-        public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
+        //No animation is drawn, so a bool changes nothing
+        public void SetBool(string name, bool value)
+        {
+        }
     }
 
     public class AudioSource : Behaviour

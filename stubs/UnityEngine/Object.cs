@@ -162,9 +162,6 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
         public Vector3 position
         {
             get => parentTransform is null ? localPosition : parentTransform.position + localPosition;
