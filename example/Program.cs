@@ -24,6 +24,7 @@ public static class Program
         Application.dataPath = Directory.GetCurrentDirectory();
         Scenes.Register();
         SceneManager.LoadScene("Menu");
+        Engine.Frame();
 
         string line;
         while ((line = Console.ReadLine()) != null)
