@@ -118,8 +118,8 @@ public class Monster_Enemy : MonoBehaviour
         {
             player = Dragon_Player.Instance;
         }
-        // Subscribed on every enable and only removed in Escape or Death, so each re-enable adds
-        // one more Dodge handler unless one of those ran first.
+        // Dodge and Escape are subscribed on every enable and removed in Escape or Death, so each
+        // re-enable adds one more of each unless one of those ran first.
         player.Player_Breath_Event += Dodge;
 
         if (UI_Gameplay.Instance != null)
@@ -525,6 +525,7 @@ public class Monster_Enemy : MonoBehaviour
         StopAllCoroutines();
         NoSpawner();
         player.Player_Breath_Event -= Dodge;
+        uiGamePlay.Boss_Gone_Event -= Escape;
         StartCoroutine(BackToMid(dodgeBackTime));
     }
 
@@ -557,6 +558,7 @@ public class Monster_Enemy : MonoBehaviour
         StopAllCoroutines();
         NoSpawner();
         player.Player_Breath_Event -= Dodge;
+        uiGamePlay.Boss_Gone_Event -= Escape;
             gameObject.SetActive(false);
         uiGamePlay.BossDeath();
         player.p_dragonUnlocked = true;

@@ -61,6 +61,7 @@ public class BossTests : Game
 
         RunUntil(() => !ui.stopCounting, 6);
         Assert.False(ui.navEnemies[0].gameObject.activeSelf);
+        Assert.DoesNotContain(ui.Boss_Gone_Event.GetInvocationList(), _handler => _handler.Target == golem);
         Assert.True(M_Spawner.Instance.isSpawn);
         RunUntil(() => !bosses.Boss1.activeSelf, 8);
         Assert.True(ui.navigator.value > 6);
@@ -91,6 +92,7 @@ public class BossTests : Game
         Assert.NotNull(Active("Food_9(Clone)"));
         Assert.False(ui.navEnemies[0].gameObject.activeSelf);
         Assert.True(Dragon.p_dragonUnlocked);
+        Assert.DoesNotContain(ui.Boss_Gone_Event.GetInvocationList(), _handler => _handler.Target == golem);
         float progress = ui.navigator.value;
         Run(0.5f, true);
         Assert.True(ui.navigator.value > progress);
