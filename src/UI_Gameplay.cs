@@ -146,13 +146,13 @@ public class UI_Gameplay : MonoBehaviour
             {
                 // Floored progress must equal the stop point exactly, so whole stop values work
                 // best; a fractional value is never matched.
-                if (Mathf.Floor(navigator.value) == navEnemiesPos[0] && navEnemies[0].gameObject.activeInHierarchy)
+                if (navEnemiesLength > 0 && Mathf.Floor(navigator.value) == navEnemiesPos[0] && navEnemies[0].gameObject.activeInHierarchy)
                 {
                     maxFight = maxFight1;
                     stopCounting = !stopCounting;
                     StartCoroutine(BossGone());
                 }
-                else if (Mathf.Floor(navigator.value) == navEnemiesPos[1] && navEnemies[1].gameObject.activeInHierarchy)
+                else if (navEnemiesLength > 1 && Mathf.Floor(navigator.value) == navEnemiesPos[1] && navEnemies[1].gameObject.activeInHierarchy)
                 {
                     maxFight = maxFight2;
                     stopCounting = !stopCounting;

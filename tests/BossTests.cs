@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class BossTests : Game
@@ -73,6 +74,15 @@ public class BossTests : Game
         int health = Dragon.p_currentHealth;
         Engine.Frame();
         Assert.Equal(health - 1, Dragon.p_currentHealth);
+    }
+
+    [Fact]
+    public void ALevelWithOneBossMarkerStillRunsItsBarToTheBoss()
+    {
+        SceneManager.LoadScene("Level_1");
+        UI_Gameplay.Instance.navEnemies = new[] { UI_Gameplay.Instance.navEnemies[0] };
+        RunUntil(() => UI_Gameplay.Instance.stopCounting, 6);
+        Assert.Equal(5, Mathf.Floor(UI_Gameplay.Instance.navigator.value));
     }
 
     [Fact]
