@@ -55,11 +55,10 @@ public class M_PoolObject : MonoBehaviour
         }
         else
         {
-            // If the front object is still active, the next one in line is forced active and
-            // reused. The value returned here is null.
+            // If the front object is still active, the next one in line is forced active, reused
+            // and returned.
             poolDictionary[tag].Enqueue(OBoj);
-            OBoj = null;
-            reCall(tag, pos, rot);
+            OBoj = reCall(tag, pos, rot);
         }
 
         return OBoj;

@@ -73,7 +73,7 @@ public class RulesTests : Game
     {
         QuietLevel();
         GameObject[] foods = Enumerable.Range(1, 3).Select(x => Spawn("Food_0", x, 0)).ToArray();
-        Assert.Null(M_PoolObject.Instance.SpawnFromPool("Food_0", new Vector3(5, 1, 0), Quaternion.identity));
+        Assert.Same(foods[1], M_PoolObject.Instance.SpawnFromPool("Food_0", new Vector3(5, 1, 0), Quaternion.identity));
         Assert.Equal(1f, foods[0].transform.position.x);
         Assert.Equal(5f, foods[1].transform.position.x);
         Assert.All(foods, _food => Assert.True(_food.activeSelf));
