@@ -5,19 +5,21 @@ using UnityEngine;
 public class Camera_Shake : MonoBehaviour
 {
     public static Camera_Shake Instance;
+    private Vector3 originalPos;
 
     private void Awake()
     {
         Instance = this;
+        originalPos = transform.localPosition;
     }
 
     /// <summary>
     /// The offsets replace the position rather than adding to it, so the shake centres on local
-    /// zero, and the saved position is put back when it ends.
+    /// zero, and the position saved at Awake is put back when it ends, even after an overlapping
+    /// shake.
     /// </summary>
     public IEnumerator Shake(float duration, float magnitude)
     {
-        Vector3 originalPos = transform.localPosition;
         float elapsed = 0f;
         while (elapsed < duration)
         {
