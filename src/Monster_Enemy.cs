@@ -463,7 +463,7 @@ public class Monster_Enemy : MonoBehaviour
 
     IEnumerator Pattern5()
     {
-        // Waits one frame, then plays the breath animation once; EndPattern cleans it up.
+        // Waits one frame, then plays the breath animation once; its EndTrigger event ends it.
         yield return null;
         breath.SetActive(true);
         anim.SetTrigger("Breath");
