@@ -44,35 +44,35 @@ public class M_PoolObject : MonoBehaviour
     /// </summary>
     public GameObject SpawnFromPool(string tag, Vector3 pos, Quaternion rot)
     {
-        GameObject OBoj = poolDictionary[tag].Dequeue();
+        GameObject obj = poolDictionary[tag].Dequeue();
 
-        if (!OBoj.activeInHierarchy)
+        if (!obj.activeInHierarchy)
         {
-            OBoj.SetActive(true);
-            OBoj.transform.position = pos;
-            OBoj.transform.rotation = rot;
-            poolDictionary[tag].Enqueue(OBoj);
+            obj.SetActive(true);
+            obj.transform.position = pos;
+            obj.transform.rotation = rot;
+            poolDictionary[tag].Enqueue(obj);
         }
         else
         {
             // If the front object is still active, the next one in line is forced active, reused
             // and returned.
-            poolDictionary[tag].Enqueue(OBoj);
-            OBoj = reCall(tag, pos, rot);
+            poolDictionary[tag].Enqueue(obj);
+            obj = reCall(tag, pos, rot);
         }
 
-        return OBoj;
+        return obj;
     }
 
     GameObject reCall(string tag, Vector3 pos, Quaternion rot)
     {
-        GameObject OBoj = poolDictionary[tag].Dequeue();
+        GameObject obj = poolDictionary[tag].Dequeue();
 
-        OBoj.SetActive(true);
-        OBoj.transform.position = pos;
-        OBoj.transform.rotation = rot;
-        poolDictionary[tag].Enqueue(OBoj);
+        obj.SetActive(true);
+        obj.transform.position = pos;
+        obj.transform.rotation = rot;
+        poolDictionary[tag].Enqueue(obj);
 
-        return OBoj;
+        return obj;
     }
 }
