@@ -559,7 +559,7 @@ public class Monster_Enemy : MonoBehaviour
         NoSpawner();
         player.Player_Breath_Event -= Dodge;
         uiGamePlay.Boss_Gone_Event -= Escape;
-            gameObject.SetActive(false);
+        gameObject.SetActive(false);
         uiGamePlay.BossDeath();
         player.p_dragonUnlocked = true;
         Debug.Log("Enemy Death");
