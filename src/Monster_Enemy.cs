@@ -567,29 +567,29 @@ public class Monster_Enemy : MonoBehaviour
 
     private void Drop()
     {
-        Vector3[] temp = new Vector3[0];
+        Vector3[] dropPoints = new Vector3[0];
         // Drops spawn only if the boss is exactly at maxY, 0 or minY; anywhere else spawns
         // nothing. The first drop is always foodDrop.
         if (transform.position.y == maxY)
         {
-            temp = new Vector3[2];
-            temp[0] = s_middle.transform.position;
+            dropPoints = new Vector3[2];
+            dropPoints[0] = s_middle.transform.position;
             // Needs s_sides to hold at least two entries.
-            temp[1] = s_sides[1].transform.position;
+            dropPoints[1] = s_sides[1].transform.position;
         } else if (transform.position.y == 0)
         {
-            temp = new Vector3[3];
-            temp[0] = s_middle.transform.position;
-            temp[1] = s_sides[0].transform.position;
-            temp[2] = s_sides[1].transform.position;
+            dropPoints = new Vector3[3];
+            dropPoints[0] = s_middle.transform.position;
+            dropPoints[1] = s_sides[0].transform.position;
+            dropPoints[2] = s_sides[1].transform.position;
         } else if (transform.position.y == minY)
         {
-            temp = new Vector3[2];
-            temp[0] = s_middle.transform.position;
-            temp[1] = s_sides[0].transform.position;
+            dropPoints = new Vector3[2];
+            dropPoints[0] = s_middle.transform.position;
+            dropPoints[1] = s_sides[0].transform.position;
         }
 
-        for (int i = 0; i < temp.Length; i++)
+        for (int i = 0; i < dropPoints.Length; i++)
         {
             string tag;
             if (i == 0)
@@ -600,7 +600,7 @@ public class Monster_Enemy : MonoBehaviour
                 int rand = Random.Range(0, foodTags.Length);
                 tag = foodTags[rand];
             }
-            Spawn(tag, temp[i], Quaternion.identity);
+            Spawn(tag, dropPoints[i], Quaternion.identity);
         }
     }
 }
