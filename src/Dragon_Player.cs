@@ -86,9 +86,9 @@ public class Dragon_Player : MonoBehaviour
 
         cam = Camera.main;
         // spawnPoint is in screen coordinates, and only its x is used for the world position.
-        Vector3 newPos = cam.ScreenToWorldPoint(spawnPoint);
-        Vector3 result = new Vector3(newPos.x, transform.position.y, transform.position.z);
-        this.newPos = result;
+        Vector3 worldPoint = cam.ScreenToWorldPoint(spawnPoint);
+        Vector3 result = new Vector3(worldPoint.x, transform.position.y, transform.position.z);
+        newPos = result;
         transform.position = result;
 
         maxY = transform.position.y + increment;
