@@ -145,7 +145,7 @@ public class UI_Menu : MonoBehaviour
     public void Play(int _lvl)
     {
         // Level 2 gives "Loading_2"; the number is not offset.
-        string loadingName = "Loading_" + (_lvl).ToString();
+        string loadingName = "Loading_" + _lvl.ToString();
 
         if (M_Audio.Instance != null)
         {
