@@ -226,11 +226,11 @@ public class UI_Gameplay : MonoBehaviour
         if (isPaused)
         {
             gameManager.Resume();
-            Pause_UI.gameObject.SetActive(false);
+            Pause_UI.SetActive(false);
         } else
         {
             gameManager.Pause();
-            Pause_UI.gameObject.SetActive(true);
+            Pause_UI.SetActive(true);
         }
         isPaused = !isPaused;
     }

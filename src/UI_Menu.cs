@@ -161,13 +161,13 @@ public class UI_Menu : MonoBehaviour
         switch(_idx)
         {
             case 0: // Food Index
-                CollectionFood.gameObject.SetActive(true);
-                CollectionDragon.gameObject.SetActive(false);
+                CollectionFood.SetActive(true);
+                CollectionDragon.SetActive(false);
                 break;
 
             case 1: // Dragon Index
-                CollectionFood.gameObject.SetActive(false);
-                CollectionDragon.gameObject.SetActive(true);
+                CollectionFood.SetActive(false);
+                CollectionDragon.SetActive(true);
                 break;
         }
     }
