@@ -536,8 +536,7 @@ public class Monster_Enemy : MonoBehaviour
         {
             if (!escape)
             {
-                int damage = player.breathDamage;
-                Hit(damage);
+                Hit(player.breathDamage);
                 anim.SetTrigger("Hit");
             }
         }

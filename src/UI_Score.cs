@@ -42,8 +42,7 @@ public class UI_Score : MonoBehaviour
     /// </summary>
     void UpdateScore()
     {
-        int playerScore = player.p_currentScore;
-        scoreText.text = playerScore.ToString();
+        scoreText.text = player.p_currentScore.ToString();
 
         // The high score is keyed by the level name.
         int highscore = PlayerPrefs.GetInt(_tag, 0);
