@@ -79,6 +79,7 @@ public class BossTests : Game
     [Fact]
     public void ALevelWithOneBossMarkerStillRunsItsBarToTheBoss()
     {
+        //Not Load, which runs a frame: the markers are trimmed before UI_Gameplay.Start reads them
         SceneManager.LoadScene("Level_1");
         UI_Gameplay.Instance.navEnemies = new[] { UI_Gameplay.Instance.navEnemies[0] };
         RunUntil(() => UI_Gameplay.Instance.stopCounting, 6);
